@@ -1,0 +1,192 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Player-side script: F toggles the flashlight, and a left click acts on the tagged object the
+/// forward ray hits within 6 units.
+/// </summary>
+public class objectInteraction : MonoBehaviour
+{
+    public int sceneIndex;
+    public GameObject flashlight;
+    bool lightIsActive;
+
+    Animator Door;
+    public Glitch glitchScript;
+    AudioSource audioPlayer;
+    public AudioClip VentSFX;
+    public AudioClip PickUpSFX;
+    GameObject dialboxCap;
+
+    public int dialCode;
+    int counterA, counterB, counterC, counterD, currentCode;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        audioPlayer = GameObject.FindGameObjectWithTag("PlayerSFX").GetComponent<AudioSource>();
+        dialboxCap = GameObject.FindGameObjectWithTag("DialCap");
+        // Starts true, so the flashlight object should begin active or the first F press will
+        // leave it in the state it already has.
+        lightIsActive = true;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        //Light power up
+        if (Input.GetKeyDown(KeyCode.F))
+        {
+            if (!lightIsActive)
+            {
+                flashlight.gameObject.SetActive(true);
+                lightIsActive = true;
+            }
+            else
+            {
+                flashlight.gameObject.SetActive(false);
+                lightIsActive = false;
+            }
+        }
+
+        //Dial Box Mechanic
+       currentCode = counterA *1000 + counterB * 100 + counterC * 10 + counterD;
+
+        // Each counter is one digit 0-9, so the rings read left to right as a decimal; A=1, B=0,
+        // C=4, D=7 gives 1047. Leading zeros drop, so rings 0042 match a dialCode of 42.
+        if (currentCode == dialCode)
+        {
+            // The trigger is set again every frame for as long as the rings stay on the code.
+            dialboxCap.GetComponent<Animator>().SetTrigger("DialOpens");
+        }
+        
+    }
+
+    private void FixedUpdate()
+    {
+        RaycastHit IamGroot;
+
+        // Only the first collider hit counts, so an object behind another collider can't be
+        // clicked.
+        if (Physics.Raycast(new Ray(transform.position, transform.forward), out IamGroot, 6f))
+        {
+            //Cupcake trigger
+            if (IamGroot.collider.tag == "ThyCupcake" && Input.GetMouseButtonDown(0))
+            {
+                // Destroying the cupcake runs ThyCupcake.OnDestroy, which sets the other
+                // characters' death triggers.
+                Destroy(IamGroot.transform.gameObject);
+                glitchScript.enabled = true;
+            }
+            //Door trigger
+            if (IamGroot.collider.tag == "Door" && Input.GetMouseButtonDown(0))
+            {
+                // A door without a DoorMechanic method ignores the click instead of logging an
+                // error.
+                IamGroot.transform.gameObject.SendMessage("DoorMechanic", SendMessageOptions.DontRequireReceiver);
+                
+            }
+            //Vent Trigger
+            if (IamGroot.collider.tag == "Vent" && Input.GetMouseButtonDown(0))
+            {
+                audioPlayer.PlayOneShot(VentSFX);
+                // The vent needs a Rigidbody; it is made non-kinematic first so the push of 1000
+                // along the player's facing moves it.
+                IamGroot.transform.gameObject.GetComponent<Rigidbody>().isKinematic = false;
+                IamGroot.transform.gameObject.GetComponent<Rigidbody>().AddForce(transform.forward * 1000);
+
+            }
+            //Npc trigger
+            if (IamGroot.collider.tag == "NPC" && Input.GetMouseButtonDown(0))
+            {
+                audioPlayer.PlayOneShot(PickUpSFX);
+                IamGroot.transform.gameObject.GetComponent<Animator>().SetTrigger("Dialogue");
+            }
+
+            //Key pickup trigger
+            if (IamGroot.collider.tag == "ThyKey" && Input.GetMouseButtonDown(0))
+            {
+                audioPlayer.PlayOneShot(PickUpSFX);
+                Destroy(IamGroot.transform.gameObject);
+            }
+
+            //Item pick-up trigger
+            if (IamGroot.collider.tag == "Pickup" && Input.GetMouseButtonDown(0))
+            {
+                audioPlayer.PlayOneShot(PickUpSFX);
+                Destroy(IamGroot.transform.gameObject);
+            }
+
+            // Switch trigger
+            if (IamGroot.collider.tag == "Switch" && Input.GetMouseButtonDown(0))
+            {
+                IamGroot.transform.gameObject.SendMessage("SwitchMechanic", SendMessageOptions.DontRequireReceiver);
+            }
+
+            //Dial Number trigger
+            if (IamGroot.collider.tag == "DialRingA" && Input.GetMouseButtonDown(0))
+            {
+                // Wraps 9 back to 0, so ten clicks make one full turn and the digit stays in 0-9.
+                if (counterA > 8)
+                {
+                    counterA = 0;
+                }
+                else
+                {
+                    counterA = counterA+1;
+                }
+                // 36 degrees is a tenth of a turn, keeping the ring's angle in step with its
+                // counter.
+                IamGroot.transform.Rotate(Vector3.right*36);
+                audioPlayer.PlayOneShot(PickUpSFX);
+            }
+            if (IamGroot.collider.tag == "DialRingB" && Input.GetMouseButtonDown(0))
+            {
+                if (counterB > 8)
+                {
+                    counterB = 0;
+                }
+                else
+                {
+                    counterB = counterB + 1;
+                }
+                IamGroot.transform.Rotate(Vector3.right * 36);
+                audioPlayer.PlayOneShot(PickUpSFX);
+            }
+            if (IamGroot.collider.tag == "DialRingC" && Input.GetMouseButtonDown(0))
+            {
+                if (counterC > 8)
+                {
+                    counterC = 0;
+                }
+                else
+                {
+                    counterC = counterC + 1;
+                }
+                IamGroot.transform.Rotate(Vector3.right * 36);
+                audioPlayer.PlayOneShot(PickUpSFX);
+            }
+            if (IamGroot.collider.tag == "DialRingD" && Input.GetMouseButtonDown(0))
+            {
+                if (counterD > 8)
+                {
+                    counterD = 0;
+                }
+                else
+                {
+                    counterD = counterD + 1;
+                }
+                IamGroot.transform.Rotate(Vector3.right * 36);
+                audioPlayer.PlayOneShot(PickUpSFX);
+            }
+
+            // Hallway Door Transition trigger
+            if (IamGroot.collider.tag == "DoorTransition" && Input.GetMouseButtonDown(0))
+            {
+                // Loads by build index, so index 5 in the build settings must be the hallway
+                // scene.
+                SceneManager.LoadScene(5);
+            }
+        }
+    }
+}
