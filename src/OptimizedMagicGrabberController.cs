@@ -122,6 +122,8 @@ public class OptimizedMagicGrabberController : MonoBehaviour
                 if (hit.collider.CompareTag("PhysicObject"))
                 {
                     grabbyPos.transform.position = hit.point;
+                    // The wheel moves the hold point on from where the object was grabbed.
+                    scrollPos = grabbyPos.transform.localPosition.z;
 
                     grabbedRB = hit.collider.GetComponent<Rigidbody>();
                     grabbedRB.freezeRotation = true;
