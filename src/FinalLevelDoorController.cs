@@ -37,4 +37,12 @@ public class FinalLevelDoorController : MonoBehaviour
     {
         isUnlocked = true;
     }
+
+    /// <summary>
+    /// Sent by the level resetter, so a door unlocked before a checkpoint reset is locked again.
+    /// </summary>
+    private void Lock()
+    {
+        isUnlocked = false;
+    }
 }

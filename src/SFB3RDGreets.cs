@@ -5,8 +5,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
-/// Ending sequence: types dialogueStrings[0] into iText[0], after 2 s clears it and scrolls the
-/// credits, then 16 s later loads scene 0.
+/// Ending sequence: types the ending's line of dialogueStrings into iText[0], after 2 s clears it and
+/// scrolls the credits, then 16 s later loads scene 0.
 /// </summary>
 public class SFB3RDGreets : MonoBehaviour
 {
@@ -23,8 +23,9 @@ public class SFB3RDGreets : MonoBehaviour
     void Start()
     {
         cupcakeAnim = GetComponent<Animator>();
-        // Only the first string is shown; both arrays need at least one entry.
-        StartCoroutine(ShowContent(dialogueStrings[0]));
+        // The game manager reports the ending reached; dialogueStrings holds a line for each ending.
+        int endingIndex = GameManagerController.instance.SetEnding();
+        StartCoroutine(ShowContent(dialogueStrings[endingIndex]));
     }
 
     // Update is called once per frame

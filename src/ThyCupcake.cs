@@ -32,12 +32,21 @@ public class ThyCupcake : MonoBehaviour
     /// </summary>
     private void OnDestroy()
     {
+        KillPonies();
+        CupcakeDied();
+    }
+
+    public void KillPonies()
+    {
         rdA.SetTrigger("Death");
         fsA.SetTrigger("Death");
         ajA.SetTrigger("Death");
         rrA.SetTrigger("Death");
         ppA.SetTrigger("Death");
+    }
 
+    public void CupcakeDied()
+    {
         SoundManager.gameObject.SendMessage("CupcakeDied", SendMessageOptions.DontRequireReceiver);
     }
 }

@@ -18,6 +18,9 @@ public class UberSwitchController : MonoBehaviour
 
     public STATE state = new STATE();
 
+    private bool startGotLever;
+    private STATE startState;
+
     // Start is called before the first frame update
     void Start()
     {
@@ -33,6 +36,19 @@ public class UberSwitchController : MonoBehaviour
 
         else
             thisLever.SetActive(true);
+
+        startGotLever = gotLever;
+        startState = state;
+    }
+
+    /// <summary>
+    /// Sent by the level resetter: the switch goes back to what Start made of it.
+    /// </summary>
+    private void ResetSwitch()
+    {
+        gotLever = startGotLever;
+        state = startState;
+        thisLever.SetActive(gotLever);
     }
 
     private void Unlock()
