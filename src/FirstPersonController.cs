@@ -21,6 +21,10 @@ public class FirstPersonController : MonoBehaviour
     void Start()
     {
         charaCntrl = GetComponent<CharacterController>();
+
+        // The mouse looks around from the start, so the cursor is locked.
+        Cursor.lockState = CursorLockMode.Locked;
+        Cursor.visible = false;
     }
 
     // Update is called once per frame

@@ -156,7 +156,7 @@ namespace UnityEngine
         {
             bool more;
             try { more = routine.MoveNext(); }
-            catch (Exception e) { Debug.LogError(e); return; }
+            catch (Exception e) { Debug.LogError(owner.GetType().Name + ": " + e.GetType().Name + ": " + e.Message); return; }
             if (more) Schedule(owner, routine.Current is WaitForSeconds w ? w.m_Seconds : 0f, routine, null);
         }
 
@@ -186,7 +186,7 @@ namespace UnityEngine
                 args = new[] { arg == null || type.IsInstanceOfType(arg) ? arg : Convert.ChangeType(arg, type) };
             }
             try { method.Invoke(mb, args); }
-            catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
+            catch (TargetInvocationException e) { Debug.LogError(mb.GetType().Name + "." + methodName + ": " + e.InnerException.GetType().Name + ": " + e.InnerException.Message); }
             return true;
         }
 

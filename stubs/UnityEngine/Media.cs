@@ -75,7 +75,13 @@ namespace UnityEngine
 
     public class MeshRenderer : Component
     {
-        public Material material;
+        Material m_Material;
+
+        public Material material
+        {
+            get => m_Material;
+            set { m_Material = value; Host.Show(name + ": material " + value?.name); }
+        }
     }
 
     public class TextAsset : Object

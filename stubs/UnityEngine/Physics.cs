@@ -207,7 +207,7 @@ namespace UnityEngine.AI
             Vector3 to = m_Destination.Value - transform.position;
             float distance = to.magnitude;
             if (distance <= stoppingDistance) return;
-            Vector3 motion = to / distance * System.Math.Min(speed * dt, distance - stoppingDistance);
+            Vector3 motion = to / distance * System.Math.Min(speed * dt, distance);
             transform.position = transform.position + motion;
             velocity = motion / dt;
         }
