@@ -53,7 +53,11 @@ namespace UnityEngine
         /// <summary>Destroys every object and clears time, input and pending work, without callbacks.</summary>
         public static void Clear()
         {
-            foreach (GameObject go in s_Objects) go.m_Destroyed = true;
+            foreach (GameObject go in s_Objects)
+            {
+                go.m_Destroyed = true;
+                foreach (Component c in go.m_Components) c.m_Destroyed = true;
+            }
             s_Objects.Clear();
             s_ToDestroy.Clear();
             s_Timers.Clear();
