@@ -245,7 +245,6 @@ namespace UnityEngine
     {
         public static float deltaTime { get; internal set; }
         public static float timeScale = 1f;
-        public static float time => (float)Host.s_Time;
     }
 
     public enum CursorLockMode { None, Locked, Confined }

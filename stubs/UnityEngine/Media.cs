@@ -26,7 +26,6 @@ namespace UnityEngine
 
         /// <summary>A bool's value, or whether a trigger was set.</summary>
         public bool GetBool(string name) => m_Values.TryGetValue(name, out object v) && v is bool b && b;
-        public float GetFloat(string name) => m_Values.TryGetValue(name, out object v) && v is float f ? f : 0f;
     }
 
     public class AudioClip : Object

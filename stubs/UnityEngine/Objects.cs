@@ -41,6 +41,7 @@ namespace UnityEngine
             GameObject clone = Host.Clone((GameObject)(Object)original);
             clone.transform.position = position;
             clone.transform.rotation = rotation;
+            Host.Show(clone.name + " shown");
             return (T)(Object)clone;
         }
 
