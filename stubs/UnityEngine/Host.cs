@@ -92,7 +92,7 @@ namespace UnityEngine
             if (s_PendingScene.HasValue) LoadScene(s_PendingScene.Value);
         }
 
-        static List<MonoBehaviour> Behaviours() => s_Objects.ToList().SelectMany(o => o.m_Components.OfType<MonoBehaviour>().ToList()).ToList();
+        static List<MonoBehaviour> Behaviours() => s_Objects.SelectMany(o => o.m_Components.OfType<MonoBehaviour>()).ToList();
 
         static IEnumerable<MonoBehaviour> Running() => Behaviours().Where(mb => !mb.m_Destroyed && mb.m_OnEnabled && mb.isActiveAndEnabled);
 
