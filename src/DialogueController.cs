@@ -142,6 +142,9 @@ public class DialogueController : MonoBehaviour
 
         dialogueBox.SetActive(true);
         dialogueText.text = "";
+        // A talk begun again starts from the first character of its first line.
+        currentCharacterIndex = 0;
+        textCharacterCounter = 0;
 
         state = STATE.TYPING;
 
@@ -181,9 +184,8 @@ public class DialogueController : MonoBehaviour
             TextTyping();
             PlayVoice();
 
-            // Checked after TextTyping in the same frame, so the press that opened WAITING cannot
-            // also skip, because the state check happened earlier.
-            if (CrossPlatformInputManager.GetButtonDown("Interact")) {
+            // TextTyping may have finished the line this frame; only a line still typing is skipped.
+            if (state == STATE.TYPING && CrossPlatformInputManager.GetButtonDown("Interact")) {
                 SkipTyping();
             }
         }

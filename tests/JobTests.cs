@@ -177,10 +177,12 @@ public class JobTests : Stage
 
         Press("Fire1");
         Assert.True(dc.dialogueBox.activeSelf);
-        Run(0.5f);
-        Assert.Equal("Hi", dc.dialogueText.text);
-        Assert.Equal(DialogueController.STATE.WAITING, dc.state);
-        Press("Interact");
+        Run(0.06f);
+        Press("Fire1"); // begun again: from the first character
+        Run(0.04f);
+        Assert.Equal("H", dc.dialogueText.text);
+        Run(0.04f);
+        Press("Interact"); // on the frame the line ends: goes on
         Run(0.06f);
         Assert.Equal("B", dc.dialogueText.text);
         Press("Interact");
