@@ -217,6 +217,7 @@ static class Scenes
         NPCController npc = Interactive<NPCController>("Fluttershy", "NPC", At(30f, 1.6f));
         npc.dialogueEndsAtLine = 1;
         Interactive<ItemController>("Key", "Item", At(60f, 1.6f)).itemIndex = 1;
+        Interactive<ItemController>("Clippers", "Item", At(330f, 1.6f)).itemIndex = 2;
         Interactive<ItemController>("HealthPotion", "Item", At(90f, 1.6f)).health = 50f;
 
         FinalLevelDoorController door = Door("Door", 4, At(150f, 1.6f));
