@@ -10,6 +10,7 @@ public class objectInteraction : MonoBehaviour
     public int sceneIndex;
     public GameObject flashlight;
     bool lightIsActive;
+    bool mouseClicked;
 
     Animator Door;
     public Glitch glitchScript;
@@ -60,6 +61,11 @@ public class objectInteraction : MonoBehaviour
             dialboxCap.GetComponent<Animator>().SetTrigger("DialOpens");
         }
         
+        // A click is kept for the next physics step, which handles it once.
+        if (Input.GetMouseButtonDown(0))
+        {
+            mouseClicked = true;
+        }
     }
 
     private void FixedUpdate()
@@ -71,7 +77,7 @@ public class objectInteraction : MonoBehaviour
         if (Physics.Raycast(new Ray(transform.position, transform.forward), out IamGroot, 6f))
         {
             //Cupcake trigger
-            if (IamGroot.collider.tag == "ThyCupcake" && Input.GetMouseButtonDown(0))
+            if (IamGroot.collider.tag == "ThyCupcake" && mouseClicked)
             {
                 // Destroying the cupcake runs ThyCupcake.OnDestroy, which sets the other
                 // characters' death triggers.
@@ -79,7 +85,7 @@ public class objectInteraction : MonoBehaviour
                 glitchScript.enabled = true;
             }
             //Door trigger
-            if (IamGroot.collider.tag == "Door" && Input.GetMouseButtonDown(0))
+            if (IamGroot.collider.tag == "Door" && mouseClicked)
             {
                 // A door without a DoorMechanic method ignores the click instead of logging an
                 // error.
@@ -87,7 +93,7 @@ public class objectInteraction : MonoBehaviour
                 
             }
             //Vent Trigger
-            if (IamGroot.collider.tag == "Vent" && Input.GetMouseButtonDown(0))
+            if (IamGroot.collider.tag == "Vent" && mouseClicked)
             {
                 audioPlayer.PlayOneShot(VentSFX);
                 // The vent needs a Rigidbody; it is made non-kinematic first so the push of 1000
@@ -97,34 +103,34 @@ public class objectInteraction : MonoBehaviour
 
             }
             //Npc trigger
-            if (IamGroot.collider.tag == "NPC" && Input.GetMouseButtonDown(0))
+            if (IamGroot.collider.tag == "NPC" && mouseClicked)
             {
                 audioPlayer.PlayOneShot(PickUpSFX);
                 IamGroot.transform.gameObject.GetComponent<Animator>().SetTrigger("Dialogue");
             }
 
             //Key pickup trigger
-            if (IamGroot.collider.tag == "ThyKey" && Input.GetMouseButtonDown(0))
+            if (IamGroot.collider.tag == "ThyKey" && mouseClicked)
             {
                 audioPlayer.PlayOneShot(PickUpSFX);
                 Destroy(IamGroot.transform.gameObject);
             }
 
             //Item pick-up trigger
-            if (IamGroot.collider.tag == "Pickup" && Input.GetMouseButtonDown(0))
+            if (IamGroot.collider.tag == "Pickup" && mouseClicked)
             {
                 audioPlayer.PlayOneShot(PickUpSFX);
                 Destroy(IamGroot.transform.gameObject);
             }
 
             // Switch trigger
-            if (IamGroot.collider.tag == "Switch" && Input.GetMouseButtonDown(0))
+            if (IamGroot.collider.tag == "Switch" && mouseClicked)
             {
                 IamGroot.transform.gameObject.SendMessage("SwitchMechanic", SendMessageOptions.DontRequireReceiver);
             }
 
             //Dial Number trigger
-            if (IamGroot.collider.tag == "DialRingA" && Input.GetMouseButtonDown(0))
+            if (IamGroot.collider.tag == "DialRingA" && mouseClicked)
             {
                 // Wraps 9 back to 0, so ten clicks make one full turn and the digit stays in 0-9.
                 if (counterA > 8)
@@ -140,7 +146,7 @@ public class objectInteraction : MonoBehaviour
                 IamGroot.transform.Rotate(Vector3.right*36);
                 audioPlayer.PlayOneShot(PickUpSFX);
             }
-            if (IamGroot.collider.tag == "DialRingB" && Input.GetMouseButtonDown(0))
+            if (IamGroot.collider.tag == "DialRingB" && mouseClicked)
             {
                 if (counterB > 8)
                 {
@@ -153,7 +159,7 @@ public class objectInteraction : MonoBehaviour
                 IamGroot.transform.Rotate(Vector3.right * 36);
                 audioPlayer.PlayOneShot(PickUpSFX);
             }
-            if (IamGroot.collider.tag == "DialRingC" && Input.GetMouseButtonDown(0))
+            if (IamGroot.collider.tag == "DialRingC" && mouseClicked)
             {
                 if (counterC > 8)
                 {
@@ -166,7 +172,7 @@ public class objectInteraction : MonoBehaviour
                 IamGroot.transform.Rotate(Vector3.right * 36);
                 audioPlayer.PlayOneShot(PickUpSFX);
             }
-            if (IamGroot.collider.tag == "DialRingD" && Input.GetMouseButtonDown(0))
+            if (IamGroot.collider.tag == "DialRingD" && mouseClicked)
             {
                 if (counterD > 8)
                 {
@@ -181,12 +187,13 @@ public class objectInteraction : MonoBehaviour
             }
 
             // Hallway Door Transition trigger
-            if (IamGroot.collider.tag == "DoorTransition" && Input.GetMouseButtonDown(0))
+            if (IamGroot.collider.tag == "DoorTransition" && mouseClicked)
             {
                 // Loads by build index, so index 5 in the build settings must be the hallway
                 // scene.
                 SceneManager.LoadScene(5);
             }
         }
+        mouseClicked = false;
     }
 }
