@@ -40,12 +40,12 @@ public class objectInteraction : MonoBehaviour
         {
             if (!lightIsActive)
             {
-                flashlight.gameObject.SetActive(true);
+                flashlight.SetActive(true);
                 lightIsActive = true;
             }
             else
             {
-                flashlight.gameObject.SetActive(false);
+                flashlight.SetActive(false);
                 lightIsActive = false;
             }
         }
@@ -70,67 +70,67 @@ public class objectInteraction : MonoBehaviour
 
     private void FixedUpdate()
     {
-        RaycastHit IamGroot;
+        RaycastHit hit;
 
         // Only the first collider hit counts, so an object behind another collider can't be
         // clicked.
-        if (Physics.Raycast(new Ray(transform.position, transform.forward), out IamGroot, 6f))
+        if (Physics.Raycast(new Ray(transform.position, transform.forward), out hit, 6f))
         {
             //Cupcake trigger
-            if (IamGroot.collider.tag == "ThyCupcake" && mouseClicked)
+            if (hit.collider.tag == "ThyCupcake" && mouseClicked)
             {
                 // Destroying the cupcake runs ThyCupcake.OnDestroy, which sets the other
                 // characters' death triggers.
-                Destroy(IamGroot.transform.gameObject);
+                Destroy(hit.transform.gameObject);
                 glitchScript.enabled = true;
             }
             //Door trigger
-            if (IamGroot.collider.tag == "Door" && mouseClicked)
+            if (hit.collider.tag == "Door" && mouseClicked)
             {
                 // A door without a DoorMechanic method ignores the click instead of logging an
                 // error.
-                IamGroot.transform.gameObject.SendMessage("DoorMechanic", SendMessageOptions.DontRequireReceiver);
+                hit.transform.gameObject.SendMessage("DoorMechanic", SendMessageOptions.DontRequireReceiver);
                 
             }
             //Vent Trigger
-            if (IamGroot.collider.tag == "Vent" && mouseClicked)
+            if (hit.collider.tag == "Vent" && mouseClicked)
             {
                 audioPlayer.PlayOneShot(VentSFX);
                 // The vent needs a Rigidbody; it is made non-kinematic first so the push of 1000
                 // along the player's facing moves it.
-                IamGroot.transform.gameObject.GetComponent<Rigidbody>().isKinematic = false;
-                IamGroot.transform.gameObject.GetComponent<Rigidbody>().AddForce(transform.forward * 1000);
+                hit.transform.gameObject.GetComponent<Rigidbody>().isKinematic = false;
+                hit.transform.gameObject.GetComponent<Rigidbody>().AddForce(transform.forward * 1000);
 
             }
             //Npc trigger
-            if (IamGroot.collider.tag == "NPC" && mouseClicked)
+            if (hit.collider.tag == "NPC" && mouseClicked)
             {
                 audioPlayer.PlayOneShot(PickUpSFX);
-                IamGroot.transform.gameObject.GetComponent<Animator>().SetTrigger("Dialogue");
+                hit.transform.gameObject.GetComponent<Animator>().SetTrigger("Dialogue");
             }
 
             //Key pickup trigger
-            if (IamGroot.collider.tag == "ThyKey" && mouseClicked)
+            if (hit.collider.tag == "ThyKey" && mouseClicked)
             {
                 audioPlayer.PlayOneShot(PickUpSFX);
-                Destroy(IamGroot.transform.gameObject);
+                Destroy(hit.transform.gameObject);
             }
 
             //Item pick-up trigger
-            if (IamGroot.collider.tag == "Pickup" && mouseClicked)
+            if (hit.collider.tag == "Pickup" && mouseClicked)
             {
                 audioPlayer.PlayOneShot(PickUpSFX);
-                Destroy(IamGroot.transform.gameObject);
+                Destroy(hit.transform.gameObject);
             }
 
             // Switch trigger
-            if (IamGroot.collider.tag == "Switch" && mouseClicked)
+            if (hit.collider.tag == "Switch" && mouseClicked)
             {
-                IamGroot.transform.gameObject.SendMessage("SwitchMechanic", SendMessageOptions.DontRequireReceiver);
+                hit.transform.gameObject.SendMessage("SwitchMechanic", SendMessageOptions.DontRequireReceiver);
             }
 
             //Dial Number trigger
-            if (IamGroot.collider.tag == "DialRingA" && mouseClicked)
+            if (hit.collider.tag == "DialRingA" && mouseClicked)
             {
                 // Wraps 9 back to 0, so ten clicks make one full turn and the digit stays in 0-9.
                 if (counterA > 8)
@@ -143,10 +143,10 @@ public class objectInteraction : MonoBehaviour
                 }
                 // 36 degrees is a tenth of a turn, keeping the ring's angle in step with its
                 // counter.
-                IamGroot.transform.Rotate(Vector3.right*36);
+                hit.transform.Rotate(Vector3.right*36);
                 audioPlayer.PlayOneShot(PickUpSFX);
             }
-            if (IamGroot.collider.tag == "DialRingB" && mouseClicked)
+            if (hit.collider.tag == "DialRingB" && mouseClicked)
             {
                 if (counterB > 8)
                 {
@@ -156,10 +156,10 @@ public class objectInteraction : MonoBehaviour
                 {
                     counterB = counterB + 1;
                 }
-                IamGroot.transform.Rotate(Vector3.right * 36);
+                hit.transform.Rotate(Vector3.right * 36);
                 audioPlayer.PlayOneShot(PickUpSFX);
             }
-            if (IamGroot.collider.tag == "DialRingC" && mouseClicked)
+            if (hit.collider.tag == "DialRingC" && mouseClicked)
             {
                 if (counterC > 8)
                 {
@@ -169,10 +169,10 @@ public class objectInteraction : MonoBehaviour
                 {
                     counterC = counterC + 1;
                 }
-                IamGroot.transform.Rotate(Vector3.right * 36);
+                hit.transform.Rotate(Vector3.right * 36);
                 audioPlayer.PlayOneShot(PickUpSFX);
             }
-            if (IamGroot.collider.tag == "DialRingD" && mouseClicked)
+            if (hit.collider.tag == "DialRingD" && mouseClicked)
             {
                 if (counterD > 8)
                 {
@@ -182,12 +182,12 @@ public class objectInteraction : MonoBehaviour
                 {
                     counterD = counterD + 1;
                 }
-                IamGroot.transform.Rotate(Vector3.right * 36);
+                hit.transform.Rotate(Vector3.right * 36);
                 audioPlayer.PlayOneShot(PickUpSFX);
             }
 
             // Hallway Door Transition trigger
-            if (IamGroot.collider.tag == "DoorTransition" && mouseClicked)
+            if (hit.collider.tag == "DoorTransition" && mouseClicked)
             {
                 // Loads by build index, so index 5 in the build settings must be the hallway
                 // scene.
