@@ -14,12 +14,12 @@ public class PlayerInteractionController : MonoBehaviour
     void Update()
     {
         // The mask includes every layer except 9.
-        int survFlashMask = 1 << 9;
+        int interactionMask = 1 << 9;
 
-        survFlashMask = ~survFlashMask;
+        interactionMask = ~interactionMask;
 
         RaycastHit hit;
-        if (Physics.Raycast(new Ray(transform.position, transform.forward), out hit, interactionRange, survFlashMask))
+        if (Physics.Raycast(new Ray(transform.position, transform.forward), out hit, interactionRange, interactionMask))
         {
             // The crosshair index reflects what is under the view: 1 for usable objects, 2 for
             // grabbable, 3 for notes and NPCs, 0 otherwise.
