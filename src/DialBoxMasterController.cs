@@ -59,7 +59,7 @@ public class DialBoxMasterController : MonoBehaviour
         // is set.
         if (v_CurrentDialCode == v_DialCode)
         {
-            c_DialBAnim.GetComponent<Animator>().SetTrigger("DialOpens");
+            c_DialBAnim.SetTrigger("DialOpens");
             c_AudioS.PlayOneShot(o_BoxOpenSFX);
         }
         else

@@ -106,7 +106,7 @@ public class PinkamenaController : MonoBehaviour
     void SetPatrolPoint()
     {
         // Requires at least one "Waypoint" object; with none the index is out of range.
-        target = waypoints[UnityEngine.Random.Range(0, waypoints.Length)].gameObject;
+        target = waypoints[UnityEngine.Random.Range(0, waypoints.Length)];
         agent.destination = target.transform.position;
     }
 

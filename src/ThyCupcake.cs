@@ -47,6 +47,6 @@ public class ThyCupcake : MonoBehaviour
 
     public void CupcakeDied()
     {
-        SoundManager.gameObject.SendMessage("CupcakeDied", SendMessageOptions.DontRequireReceiver);
+        SoundManager.SendMessage("CupcakeDied", SendMessageOptions.DontRequireReceiver);
     }
 }

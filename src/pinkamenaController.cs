@@ -44,7 +44,7 @@ public class pinkamenaController : MonoBehaviour
             if(playerDistance > agent.stoppingDistance)
             {
                 pinkamenaAnimator.SetFloat("Speed", agent.velocity.magnitude);
-                agent.destination = GameObject.FindGameObjectWithTag("Player").gameObject.transform.position;
+                agent.destination = GameObject.FindGameObjectWithTag("Player").transform.position;
             }
             else
             {

@@ -72,7 +72,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)m_Components[0];
-        public GameObject gameObject => this;
         public bool activeSelf => m_Active;
         public bool activeInHierarchy => m_Active && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
 
