@@ -2,11 +2,11 @@ using UnityEngine;
 
 public class ThyCupcake : MonoBehaviour
 {
-    Animator rdA;
-    Animator fsA;
-    Animator ajA;
-    Animator rrA;
-    Animator ppA;
+    Animator dashAnim;
+    Animator fluttershyAnim;
+    Animator appleAnim;
+    Animator rarityAnim;
+    Animator pinkieAnim;
 
     public GameObject Dash;
     public GameObject Fluttershy;
@@ -18,11 +18,11 @@ public class ThyCupcake : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        rdA = Dash.GetComponent<Animator>();
-        fsA = Fluttershy.GetComponent<Animator>();
-        ajA = Apple.GetComponent<Animator>();
-        rrA = Rarity.GetComponent<Animator>();
-        ppA = Pinkie.GetComponent<Animator>();
+        dashAnim = Dash.GetComponent<Animator>();
+        fluttershyAnim = Fluttershy.GetComponent<Animator>();
+        appleAnim = Apple.GetComponent<Animator>();
+        rarityAnim = Rarity.GetComponent<Animator>();
+        pinkieAnim = Pinkie.GetComponent<Animator>();
 
     }
 
@@ -38,11 +38,11 @@ public class ThyCupcake : MonoBehaviour
 
     public void KillPonies()
     {
-        rdA.SetTrigger("Death");
-        fsA.SetTrigger("Death");
-        ajA.SetTrigger("Death");
-        rrA.SetTrigger("Death");
-        ppA.SetTrigger("Death");
+        dashAnim.SetTrigger("Death");
+        fluttershyAnim.SetTrigger("Death");
+        appleAnim.SetTrigger("Death");
+        rarityAnim.SetTrigger("Death");
+        pinkieAnim.SetTrigger("Death");
     }
 
     public void CupcakeDied()
