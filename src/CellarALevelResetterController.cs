@@ -140,12 +140,12 @@ public class CellarALevelResetterController : MonoBehaviour
     /// <summary>
     /// Re-finds the player and camera because they may differ from the Start references.
     /// </summary>
-    private void GetCheckpoint(int m_CheckpointIndex)
+    private void GetCheckpoint(int checkpointIndex)
     {
         m_HasCheckpoint = true;
         m_PlayerInstance = GameObject.FindGameObjectWithTag("Player");
         m_PlayerCamInstance = GameObject.FindGameObjectWithTag("MainCamera");
-        m_CurrentCheckpointIndex = m_CheckpointIndex;
+        m_CurrentCheckpointIndex = checkpointIndex;
         // The index must be valid for m_PlayerSpawners.
         m_CurrentCheckpointTransform = m_PlayerSpawners[m_CurrentCheckpointIndex].transform;
     }

@@ -99,12 +99,12 @@ public class CellarBLevelResetterController : MonoBehaviour
     /// Called by checkpoint triggers; the index picks both the spawn transform and the reset
     /// branch.
     /// </summary>
-    private void GetCheckpoint(int m_CheckpointIndex)
+    private void GetCheckpoint(int checkpointIndex)
     {
         m_HasCheckpoint = true;
         m_PlayerInstance = GameObject.FindGameObjectWithTag("Player");
         m_PlayerCamInstance = GameObject.FindGameObjectWithTag("MainCamera");
-        m_CurrentCheckpointIndex = m_CheckpointIndex;
+        m_CurrentCheckpointIndex = checkpointIndex;
         m_CurrentCheckpointTransform = m_PlayerSpawners[m_CurrentCheckpointIndex].transform;
     }
 }
