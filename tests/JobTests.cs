@@ -5,11 +5,11 @@ using UnityEngine.UI;
 using Xunit;
 using GUI = GameManagerController.GUISTATE;
 
-/// <summary>One test a job of ../shared/JOBS.md, named after it.</summary>
+/// <summary>One test a job of the game, named by what the player does and sees.</summary>
 public class JobTests : Stage
 {
     [Fact]
-    public void J1_StartLoadsTheLinesLoopsTheCellarAmbienceAndLocksTheCursor()
+    public void StartLoadsTheLinesLoopsTheCellarAmbienceAndLocksTheCursor()
     {
         GameManagerController gm = null;
         Host.Scenes[3] = () => { gm = Manager(); Player(); };
@@ -26,7 +26,7 @@ public class JobTests : Stage
     }
 
     [Fact]
-    public void J2_PauseOptionsSensitivityResumeAndQuitToMenu()
+    public void PauseOptionsSensitivityResumeAndQuitToMenu()
     {
         GameManagerController gm = Manager();
         FirstPersonController fps = Player().GetComponent<FirstPersonController>();
@@ -67,7 +67,7 @@ public class JobTests : Stage
     }
 
     [Fact]
-    public void J3_LookAndWalkStopWhileHoldingRAndAfterLockMovement()
+    public void LookAndWalkStopWhileHoldingRAndAfterLockMovement()
     {
         GameObject player = Player();
         Transform cam = Camera(player);
@@ -97,7 +97,7 @@ public class JobTests : Stage
     }
 
     [Fact]
-    public void J4_CrosshairShowsWhatIsUnderTheViewWithinReach()
+    public void CrosshairShowsWhatIsUnderTheViewWithinReach()
     {
         GameManagerController gm = Manager();
         GameObject player = Player(default, true);
@@ -122,7 +122,7 @@ public class JobTests : Stage
     }
 
     [Fact]
-    public void J5_NoteShowsItsLinesStopsTimeClosesAndWaitsOneSecond()
+    public void NoteShowsItsLinesStopsTimeClosesAndWaitsOneSecond()
     {
         GameManagerController gm = Manager();
         GameObject player = Player(default, true);
@@ -150,7 +150,7 @@ public class JobTests : Stage
     }
 
     [Fact]
-    public void J6_ThoughtHidesAfterItsTimeAndASecondOneRestartsIt()
+    public void ThoughtHidesAfterItsTimeAndASecondOneRestartsIt()
     {
         GameManagerController gm = Manager();
         Run(0.1f);
@@ -167,7 +167,7 @@ public class JobTests : Stage
     }
 
     [Fact]
-    public void J7_TalkTypesTheLinesInteractSkipsWaitsAndTheLastLineEnds()
+    public void TalkTypesTheLinesInteractSkipsWaitsAndTheLastLineEnds()
     {
         GameManagerController gm = Manager();
         DialogueController dc = gm.GetComponent<DialogueController>();
@@ -195,7 +195,7 @@ public class JobTests : Stage
     }
 
     [Fact]
-    public void J8_ItemsShowTheirIconsAndTheKeysUnlockRevealAndWake()
+    public void ItemsShowTheirIconsAndTheKeysUnlockRevealAndWake()
     {
         GameManagerController gm = Manager();
         Player();
@@ -234,7 +234,7 @@ public class JobTests : Stage
     }
 
     [Fact]
-    public void J9_LockedDoorSoundsAndUnlockedDoorLoadsItsLevel()
+    public void LockedDoorSoundsAndUnlockedDoorLoadsItsLevel()
     {
         GameManagerController gm = Manager();
         Player();
@@ -260,7 +260,7 @@ public class JobTests : Stage
     }
 
     [Fact]
-    public void J10_SwitchShowsItsLeverThenActivatesItsObjectsOnce()
+    public void SwitchShowsItsLeverThenActivatesItsObjectsOnce()
     {
         GameObject plate = Make("Plate");
         MeshRenderer plateRenderer = With<MeshRenderer>(plate);
@@ -291,7 +291,7 @@ public class JobTests : Stage
     }
 
     [Fact]
-    public void J11_DialBoxOpensWhenTheFourRingsReadItsCode()
+    public void DialBoxOpensWhenTheFourRingsReadItsCode()
     {
         GameObject box = Make("DialBox");
         Animator anim = Anim(box);
@@ -318,7 +318,7 @@ public class JobTests : Stage
     }
 
     [Fact]
-    public void J12_GrabMoveTurnDropAndThrow()
+    public void GrabMoveTurnDropAndThrow()
     {
         GameObject player = Player();
         Transform cam = Camera(player);
@@ -357,7 +357,7 @@ public class JobTests : Stage
     }
 
     [Fact]
-    public void J13_VentIsPushedOpenWithItsSound()
+    public void VentIsPushedOpenWithItsSound()
     {
         Manager();
         GameObject player = Player(default, true);
@@ -376,7 +376,7 @@ public class JobTests : Stage
     }
 
     [Fact]
-    public void J14_MagicLightAndCrouchStandingUpOnlyWithRoomAbove()
+    public void MagicLightAndCrouchStandingUpOnlyWithRoomAbove()
     {
         GameObject player = Player();
         GameObject beacon = player.GetComponent<TwilightController>().magicBeacon;
@@ -401,7 +401,7 @@ public class JobTests : Stage
     }
 
     [Fact]
-    public void J15_EnemyHitHurtsAndRedsTheScreenAndHealingClearsIt()
+    public void EnemyHitHurtsAndRedsTheScreenAndHealingClearsIt()
     {
         GameManagerController gm = Manager();
         Player();
@@ -421,7 +421,7 @@ public class JobTests : Stage
     }
 
     [Fact]
-    public void J16_DeathShowsThePanelAndRespawnsAtTheCheckpointWithCellarAReset()
+    public void DeathShowsThePanelAndRespawnsAtTheCheckpointWithCellarAReset()
     {
         GameManagerController gm = Manager();
         GameObject player = Player(new Vector3(0f, 0f, 10f));
@@ -471,7 +471,7 @@ public class JobTests : Stage
     }
 
     [Fact]
-    public void J17_DerpyWaitsLaughsChasesOnceActivatedAndDiesNearItsBox()
+    public void DerpyWaitsLaughsChasesOnceActivatedAndDiesNearItsBox()
     {
         Player();
         DerpyController derpy = Derpy(new Vector3(0f, 0f, 10f), new Vector3(1.5f, 0f, 5f));
@@ -496,7 +496,7 @@ public class JobTests : Stage
     }
 
     [Fact]
-    public void J18_EnemyCriesWakesSpotsChasesAttacksAndAttacksADoor()
+    public void EnemyCriesWakesSpotsChasesAttacksAndAttacksADoor()
     {
         GameObject player = Player();
         PinkamenaController pink = Pinkamena(new Vector3(0f, 0f, 10f), true);
@@ -527,7 +527,7 @@ public class JobTests : Stage
     }
 
     [Fact]
-    public void J19_SpawnerSendsAGhostThatFollowsAndVanishes_GhostWallAppearsOnce()
+    public void SpawnerSendsAGhostThatFollowsAndVanishes_GhostWallAppearsOnce()
     {
         GameObject player = Player(new Vector3(0f, 0f, -5f));
         Spawner(Ghost(), Vector3.zero, new Vector3(5f, 0f, 0f));
@@ -552,7 +552,7 @@ public class JobTests : Stage
     }
 
     [Fact]
-    public void J20_PonyTurnsToFaceThePlayerWithoutTilting()
+    public void PonyTurnsToFaceThePlayerWithoutTilting()
     {
         Player(new Vector3(3f, 2f, 0f));
         GameObject pony = Make("Pony");
@@ -563,7 +563,7 @@ public class JobTests : Stage
     }
 
     [Fact]
-    public void J21_FinalNoteRevealsTheEnemyWhoseAttackEndsTheGame_RopeAndPortalEndItToo()
+    public void FinalNoteRevealsTheEnemyWhoseAttackEndsTheGame_RopeAndPortalEndItToo()
     {
         GameManagerController gm = Manager();
         GameObject player = Player(default, true);
@@ -609,7 +609,7 @@ public class JobTests : Stage
     }
 
     [Fact]
-    public void J22_EndingSceneTypesTheEndingsLineScrollsTheCreditsAndReturnsToTheMenu()
+    public void EndingSceneTypesTheEndingsLineScrollsTheCreditsAndReturnsToTheMenu()
     {
         GameManagerController gm = Manager();
         Player();
@@ -638,7 +638,7 @@ public class JobTests : Stage
     }
 
     [Fact]
-    public void J23_CupcakeKillsThePoniesAndTellsTheSoundManager()
+    public void CupcakeKillsThePoniesAndTellsTheSoundManager()
     {
         Manager();
         GameObject player = Player(default, true);
